@@ -305,7 +305,10 @@ public class HomePort : MonoBehaviour
 
         if (sell)
         {
-            SellItem(validToCurrentSlot[editItem]);
+            if (validToCurrentSlot.Count > 0)
+            {
+                SellItem(validToCurrentSlot[editItem]);
+            }
         }
         else
         {

@@ -57,6 +57,10 @@ public class TimeManager : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Space))
         {
             pause = !pause;
+            if (OnGamePaused != null)
+            {
+                OnGamePaused(pause);
+            }
         }
     }
 

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Marks a spot on the deck where holes go
+public class HolePlaceholder : MonoBehaviour {
+}
