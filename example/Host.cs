@@ -142,6 +142,10 @@ public static class Host
 			Console.WriteLine("enemy " + enemy.name + " difficulty " + enemy.difficulty + " at " + enemy.transform.position + ", crew " + enemy.CrewNumber()
 				+ ", water " + Mathf.RoundToInt(enemy.WaterLevelRatio() * 100) + "%, holes " + enemy.NumHoles() + (enemy.IsDead ? ", sunk" : ""));
 		}
+		foreach (Projectile p in UnityEngine.Object.FindObjectsOfType<Projectile>())
+		{
+			Console.WriteLine("projectile at " + p.transform.position + ", velocity " + p.Rb.velocity);
+		}
 		Console.WriteLine("items in store: " + string.Join(", ", HomePort.items.Where(i => i).Select(i => i.ItemName)));
 		Console.WriteLine("menu " + (ShipScene.gameOver.mainMenu.activeSelf ? "shown" : "hidden") + ", pause " + (ShipScene.pauseShown.activeSelf ? "shown" : "hidden")
 			+ ", edit " + (HomePort.editShip ? "on" : "off") + ", item menu " + (ShipScene.itemMenu.gameObject.activeSelf ? "shown" : "hidden"));

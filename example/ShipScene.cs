@@ -9,11 +9,11 @@ public static class ShipScene
 	static Transform assets;
 	static Ship playerShip;
 	static List<Ship> enemyShips;
-	static List<Rudder> rudders = new List<Rudder>();
-	static List<Sail> sails = new List<Sail>();
-	static List<WaterPump> pumps = new List<WaterPump>();
-	static List<Cannon> cannons = new List<Cannon>();
-	static List<LoadFillPosition> ammoStores = new List<LoadFillPosition>();
+	static List<Rudder> rudders;
+	static List<Sail> sails;
+	static List<WaterPump> pumps;
+	static List<Cannon> cannons;
+	static List<LoadFillPosition> ammoStores;
 	static Crew crew;
 
 	// the scene's buttons, for the host's button command
@@ -76,6 +76,11 @@ public static class ShipScene
 		holder.SetActive(false);
 		Object.DontDestroyOnLoad(holder);
 		assets = holder.transform;
+		rudders = new List<Rudder>();
+		sails = new List<Sail>();
+		pumps = new List<WaterPump>();
+		cannons = new List<Cannon>();
+		ammoStores = new List<LoadFillPosition>();
 
 		foreach (string name in new[] { "circle", "circle_nonfill", "icon_add", "icon_substract" })
 		{
@@ -187,8 +192,8 @@ public static class ShipScene
 		Box(Make("Deck", layer.transform, 0, -0.05f, 0.5f), 4, 0.1f, 9);
 		Slot(layer, ShipSlot.SlotType.RUDDER, 0, -3);
 		Slot(layer, ShipSlot.SlotType.SAIL, 0, 1);
-		Slot(layer, ShipSlot.SlotType.WATERPUMP, 1, -2);
-		Slot(layer, ShipSlot.SlotType.AMMOLOAD, -1, -2);
+		Slot(layer, ShipSlot.SlotType.WATERPUMP, 1, -3);
+		Slot(layer, ShipSlot.SlotType.AMMOLOAD, -1, -3);
 		for (int i = 0; i < 6; i++)
 		{
 			Slot(layer, ShipSlot.SlotType.CANNON, i < 3 ? -1.5f : 1.5f, -0.5f + 2 * (i % 3));

@@ -30,7 +30,10 @@ public class Cannon : CrewUsableObject {
 	}
 
 	public override void SuccesfulUse() {
+		// outward and level, whatever the ship's roll
 		Vector3 dir = ship.transform.right * Side();
+		dir.y = 0;
+		dir = dir.normalized;
 		Projectile p = Instantiate(projectile_prefab, physicsObject.transform.position + dir, Quaternion.LookRotation(dir));
 		p.Launch(dir * projectileSpeed, ship.transform, this);
 	}

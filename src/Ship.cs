@@ -288,7 +288,7 @@ public class Ship : PausableRigidbody {
 		int wlevel = (int)(Mathf.Round(prevWaterRatio * 100) / 10);
 		int wnew = (int)(Mathf.Round(waterRatio * 100) / 10);
 		if(!isDead && wnew != wlevel) {
-			WorldTextObject.ShowText("WATER " + (wlevel * 10) + "%", transform.position + Vector3.up, 3f, false);
+			WorldTextObject.ShowText("WATER " + (wnew * 10) + "%", transform.position + Vector3.up, 3f, false);
 		}
 		// die
 		if(this == playerShip && waterRatio > 0.99f) { // for player, if ship is full of water, he dies

@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A new game for each test, played through the example's host as a player plays it
+public static class Play
+{
+	static StringWriter screen;
+
+	// as entering play mode: the engine and the game's static fields start afresh
+	public static string Start(int seed = 1)
+	{
+		Engine.Reset();
+		foreach (Type t in typeof(Ship).Assembly.GetTypes())
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly)
+				{
+					f.SetValue(null, typeof(IList).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
+		}
+		screen = new StringWriter();
+		Console.SetOut(screen);
+		Host.Start(seed);
+		return screen + Run("wait 60");
+	}
+
+	// runs the commands and returns what the screen printed meanwhile; no message may throw
+	public static string Run(params string[] commands)
+	{
+		int from = screen.GetStringBuilder().Length;
+		foreach (string command in commands)
+		{
+			Host.Run(command);
+		}
+		Assert.Equal(0, Engine.exceptions);
+		return screen.ToString().Substring(from);
+	}
+
+	// a click with the mouse button on the thing as the crew camera shows it
+	public static string Click(int button, Component target)
+	{
+		Vector3 p = ShipScene.crewCamera.WorldToScreenPoint(target.transform.position);
+		return Run("mouse " + button + " " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+	}
+
+	public static void Send(Crew crew, CrewUsableObject to)
+	{
+		Click(0, crew);
+		Click(1, to);
+	}
+
+	public static T Fitted<T>(int index = 0) where T : CrewUsableObject
+	{
+		return Ship.playerShip.usableObjects.OfType<T>().ElementAt(index);
+	}
+}
