@@ -63,7 +63,7 @@ public class CrewTests
 		Assert.True(Vector3.Dot(ball.Rb.velocity, ship.transform.right) < -25);
 		Play.Run("wait 150");
 		Assert.True(ball.transform.position.y < 0);
-		Assert.NotEmpty(Object.FindObjectsOfType<Transform>().Where(t => t.name == "Splash" && t.parent == null));
+		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Splash" && t.parent == null);
 		Assert.Equal(0, Play.Fitted<Cannon>(0).LoadNeeded());
 		Assert.Equal(1, Play.Fitted<Cannon>(1).LoadNeeded());
 		Play.Run("key Q 2");

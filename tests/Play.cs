@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,20 +13,20 @@ using Xunit;
 public static class Play
 {
 	static StringWriter screen;
+	static List<(FieldInfo, object)> statics;
 
 	// as entering play mode: the engine and the game's static fields start afresh
 	public static string Start(int seed = 1)
 	{
 		Engine.Reset();
-		foreach (Type t in typeof(Ship).Assembly.GetTypes())
+		if (statics == null)
 		{
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				if (!f.IsLiteral && !f.IsInitOnly)
-				{
-					f.SetValue(null, typeof(IList).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-				}
-			}
+			statics = typeof(Ship).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+		}
+		foreach (var (field, initial) in statics)
+		{
+			field.SetValue(null, initial is IList ? Activator.CreateInstance(initial.GetType()) : initial);
 		}
 		screen = new StringWriter();
 		Console.SetOut(screen);
