@@ -38,4 +38,82 @@ public class HitsAndWaterTests
 		// the ship's own balls never hit it
 		Assert.Equal(0, Ship.playerShip.NumHoles());
 	}
+
+	// a hole as a penetrating ball makes it, through the hull's link
+	static void Hit(Ship ship)
+	{
+		GameObject hole = Play.Fitted<Cannon>().projectile_prefab.hole_prefab;
+		ship.GetComponent<CollisionLinkEvents>().AddHole(ship.transform.position, Vector3.right, hole);
+	}
+
+	[Fact]
+	public void AHoleLetsWaterInThePumpTakesItOutAndCrewCarryLoadsToFixIt()
+	{
+		Play.Start();
+		Ship ship = Ship.playerShip;
+		Play.Send(ship.crewMembers[0], Play.Fitted<Sail>());
+		Play.Run("key W", "wait 400", "key S");
+		Hit(ship);
+		string printed = Play.Run("wait 700");
+		Assert.Contains("WATER 10%", printed);
+		Assert.Contains("WATER 20%", printed);
+
+		float water = ship.WaterLevelRatio();
+		Play.Send(ship.crewMembers[1], Play.Fitted<WaterPump>());
+		Assert.Contains("Pumping water", Play.Run("wait 300"));
+		Assert.True(ship.WaterLevelRatio() < water);
+
+		Hole hole = ship.GetHole();
+		Play.Send(ship.crewMembers[2], hole);
+		for (int i = 0; i < 3000 && hole; i++)
+		{
+			Play.Run("wait 1");
+		}
+		Assert.Equal(0, ship.NumHoles());
+		Assert.True(ship.crewMembers[2].GetComponentInChildren<Carryable>() == null);
+	}
+
+	[Fact]
+	public void AnEnemyFullTo81PercentSinksDropsCargoAndLosesItsCrew()
+	{
+		Play.Start();
+		Ship enemy = EnemyAbeam();
+		Play.Run("wait 1");
+		Hit(enemy);
+		Hit(enemy);
+		Hit(enemy);
+		string printed = "";
+		for (int i = 0; i < 60 && !enemy.IsDead; i++)
+		{
+			printed += Play.Run("wait 30");
+		}
+		Assert.Contains("SHIP SUNK!!!", printed);
+		Assert.True(enemy.WaterLevelRatio() > 0.81f);
+		Assert.Equal(0, enemy.CrewNumber());
+		Play.Run("wait 200");
+		Assert.NotEmpty(Object.FindObjectsOfType<Cargo>());
+		Play.Run("wait 2000");
+		Assert.True(enemy == null);
+	}
+
+	[Fact]
+	public void ThePlayersShipSinksFullAndTheMenuOpens()
+	{
+		Play.Start();
+		Ship ship = Ship.playerShip;
+		Play.Send(ship.crewMembers[0], Play.Fitted<Sail>());
+		Play.Run("key W", "wait 400", "key S");
+		for (int i = 0; i < 4; i++)
+		{
+			Hit(ship);
+		}
+		string printed = "";
+		for (int i = 0; i < 100 && !ShipScene.gameOver.mainMenu.activeSelf; i++)
+		{
+			printed += Play.Run("wait 30");
+			Assert.Equal(ship.WaterLevelRatio() > 0.99f, ship.IsDead);
+		}
+		Assert.Contains("SHIP SUNK!!!", printed);
+		Assert.True(ShipScene.gameOver.mainMenu.activeSelf);
+	}
 }
