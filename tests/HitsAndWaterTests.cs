@@ -8,11 +8,10 @@ public class HitsAndWaterTests
 	static Ship EnemyAbeam()
 	{
 		Ship ship = Ship.playerShip;
-		Play.Send(ship.crewMembers[0], Play.Fitted<Sail>());
 		Play.Send(ship.crewMembers[1], Play.Fitted<Cannon>(0));
 		Play.Send(ship.crewMembers[2], Play.Fitted<Cannon>(1));
-		Play.Run("key W", "wait 400", "key S", "wait 200");
-		Assert.False(HomePort.isHome);
+		Play.SailOut();
+		Play.Run("wait 140");
 		ShipSpawner spawner = Object.FindObjectsOfType<ShipSpawner>()[0];
 		Vector3 abeam = ship.transform.position - ship.transform.right * 20 + ship.transform.forward * 2;
 		return ShipSpawner.SpawnShip(abeam, spawner.ship_prefab[0].gameObject, 1);
@@ -39,21 +38,13 @@ public class HitsAndWaterTests
 		Assert.Equal(0, Ship.playerShip.NumHoles());
 	}
 
-	// a hole as a penetrating ball makes it, through the hull's link
-	static void Hit(Ship ship)
-	{
-		GameObject hole = Play.Fitted<Cannon>().projectile_prefab.hole_prefab;
-		ship.GetComponent<CollisionLinkEvents>().AddHole(ship.transform.position, Vector3.right, hole);
-	}
-
 	[Fact]
 	public void AHoleLetsWaterInThePumpTakesItOutAndCrewCarryLoadsToFixIt()
 	{
 		Play.Start();
 		Ship ship = Ship.playerShip;
-		Play.Send(ship.crewMembers[0], Play.Fitted<Sail>());
-		Play.Run("key W", "wait 400", "key S");
-		Hit(ship);
+		Play.SailOut();
+		Play.Hit(ship);
 		string printed = Play.Run("wait 700");
 		Assert.Contains("WATER 10%", printed);
 		Assert.Contains("WATER 20%", printed);
@@ -79,9 +70,9 @@ public class HitsAndWaterTests
 		Play.Start();
 		Ship enemy = EnemyAbeam();
 		Play.Run("wait 1");
-		Hit(enemy);
-		Hit(enemy);
-		Hit(enemy);
+		Play.Hit(enemy);
+		Play.Hit(enemy);
+		Play.Hit(enemy);
 		string printed = "";
 		for (int i = 0; i < 60 && !enemy.IsDead; i++)
 		{
@@ -101,11 +92,10 @@ public class HitsAndWaterTests
 	{
 		Play.Start();
 		Ship ship = Ship.playerShip;
-		Play.Send(ship.crewMembers[0], Play.Fitted<Sail>());
-		Play.Run("key W", "wait 400", "key S");
+		Play.SailOut();
 		for (int i = 0; i < 4; i++)
 		{
-			Hit(ship);
+			Play.Hit(ship);
 		}
 		string printed = "";
 		for (int i = 0; i < 100 && !ShipScene.gameOver.mainMenu.activeSelf; i++)

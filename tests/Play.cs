@@ -63,4 +63,19 @@ public static class Play
 	{
 		return Ship.playerShip.usableObjects.OfType<T>().ElementAt(index);
 	}
+
+	// a hole as a penetrating ball makes it, through the hull's link
+	public static void Hit(Ship ship)
+	{
+		GameObject hole = Fitted<Cannon>().projectile_prefab.hole_prefab;
+		ship.GetComponent<CollisionLinkEvents>().AddHole(ship.transform.position, Vector3.right, hole);
+	}
+
+	// crew on the sail, and a few seconds ahead out of port
+	public static void SailOut()
+	{
+		Send(Ship.playerShip.crewMembers[0], Fitted<Sail>());
+		Run("key W", "wait 400", "key S", "wait 60");
+		Assert.False(HomePort.isHome);
+	}
 }
