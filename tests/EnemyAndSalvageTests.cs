@@ -89,11 +89,45 @@ public class EnemyAndSalvageTests
 		Cargo[] cargo = Object.FindObjectsOfType<Cargo>();
 		Assert.NotEmpty(cargo);
 		int supplies = HomePort.supplies, crew = ship.CrewNumber();
+		Object.Instantiate(Resources.Load("CargoBox_crew"), ship.transform.position + ship.transform.right * 5, Quaternion.identity);
 		string printed = Play.Run("wait 3000");
+		Assert.Contains("CREW + 1", printed);
 		int salvaged = Regex.Matches(printed, @"SUPPLY \+(\d+)").Sum(m => int.Parse(m.Groups[1].Value));
 		Assert.True(salvaged > 0);
 		Assert.Equal(supplies + salvaged, HomePort.supplies);
 		Assert.Equal(crew + Regex.Matches(printed, @"CREW \+ 1").Count, ship.CrewNumber());
 		Assert.Contains(cargo, c => c == null);
+	}
+
+	[Fact]
+	public void ASpawnerSpawnsAgainOnlyFiveMinutesAfterItsLastSpawnIsGone()
+	{
+		Play.Start();
+		Ship enemy = SailIntoSpawner();
+		Object.Destroy(enemy.gameObject);
+		Play.Run("wait 17200");
+		Assert.Empty(Enemies());
+		Play.Run("wait 1200");
+		Assert.Equal(1, Assert.Single(Enemies()).difficulty);
+	}
+
+	[Fact]
+	public void SalvageGivesMoreSuppliesFromHarderShipsAndSometimesAnItemForTheStore()
+	{
+		Play.Start();
+		Cargo cargo = Object.Instantiate((GameObject)Resources.Load("CargoBox")).GetComponent<Cargo>();
+		int Salvage(int difficulty)
+		{
+			cargo.difficulty = difficulty;
+			int before = HomePort.supplies;
+			for (int i = 0; i < 200; i++)
+			{
+				HomePort.AddCargo(cargo);
+			}
+			return HomePort.supplies - before;
+		}
+		Assert.True(Salvage(3) > 1.5f * Salvage(1));
+		Assert.Contains("NEW ITEM: ", Play.Run());
+		Assert.NotEmpty(HomePort.items);
 	}
 }

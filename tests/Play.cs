@@ -13,6 +13,7 @@ using Xunit;
 public static class Play
 {
 	static StringWriter screen;
+	static int seen;
 	static List<(FieldInfo, object)> statics;
 
 	// as entering play mode: the engine and the game's static fields start afresh
@@ -31,19 +32,21 @@ public static class Play
 		screen = new StringWriter();
 		Console.SetOut(screen);
 		Host.Start(seed);
-		return screen + Run("wait 60");
+		seen = 0;
+		return Run("wait 60");
 	}
 
-	// runs the commands and returns what the screen printed meanwhile; no message may throw
+	// runs the commands and returns what the screen printed since the last run; no message may throw
 	public static string Run(params string[] commands)
 	{
-		int from = screen.GetStringBuilder().Length;
 		foreach (string command in commands)
 		{
 			Host.Run(command);
 		}
 		Assert.Equal(0, Engine.exceptions);
-		return screen.ToString().Substring(from);
+		string printed = screen.ToString().Substring(seen);
+		seen += printed.Length;
+		return printed;
 	}
 
 	// a click with the mouse button on the thing as the crew camera shows it
