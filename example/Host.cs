@@ -101,9 +101,17 @@ public static class Host
 		{
 			Console.WriteLine("crew " + i + " at " + Screen(ship.crewMembers[i].transform.position));
 		}
+		GameObject marker = Camera.main.GetComponent<UserInput>().selectionMarker;
+		if (marker.activeSelf)
+		{
+			Console.WriteLine("selection marker at " + Screen(marker.transform.position));
+		}
+		// with the crew icons the GUI drew for each object last frame, filled for each crew member
 		foreach (CrewUsableObject obj in ship.usableObjects)
 		{
-			Console.WriteLine(obj.ItemName + " at " + Screen(obj.transform.position) + " crew " + obj.crew.Count + "/" + obj.maxCrew);
+			float x = ShipScene.crewCamera.WorldToScreenPoint(obj.transform.position + Vector3.up * 0.6f).x;
+			var icons = GUI.drawn.Where(d => Mathf.Abs(d.rect.x - x) < 0.01f && d.image.name.StartsWith("circle")).Select(d => d.image.name == "circle" ? "*" : "o");
+			Console.WriteLine(obj.ItemName + " at " + Screen(obj.transform.position) + " icons " + string.Concat(icons));
 		}
 		if (HomePort.editShip)
 		{

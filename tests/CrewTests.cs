@@ -12,6 +12,9 @@ public class CrewTests
 		Cannon cannon = Play.Fitted<Cannon>();
 		Play.Send(crew, cannon);
 		Assert.Contains(crew, cannon.crew);
+		Transform marker = Camera.main.GetComponent<UserInput>().selectionMarker.transform;
+		Assert.True(Vector3.Distance(crew.transform.position + Vector3.up * 0.2f, marker.position) < 0.1f);
+		Assert.Contains(GUI.drawn, d => d.image.name == "circle");
 		bool carried = false;
 		for (int i = 0; i < 600 && cannon.LoadNeeded() > 0; i++)
 		{
