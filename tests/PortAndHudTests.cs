@@ -80,7 +80,12 @@ public class PortAndHudTests
 		ClickIcon("CANNON (empty)");
 		Play.Run("key Escape");
 		Assert.False(ShipScene.itemMenu.gameObject.activeSelf);
-		Assert.Contains("EDIT SHIP", Play.Run("button edit", "button edit"));
+		Assert.Contains("EDIT SHIP", Play.Run("button edit", "button edit", "wait 2"));
+
+		// the cannon fitted to starboard fires with E
+		Play.Send(Ship.playerShip.crewMembers[0], Play.Fitted<Cannon>());
+		Play.Run("wait 400", "key E 2");
+		Assert.True(Vector3.Dot(Object.FindObjectsOfType<Projectile>().Single().Rb.velocity, Ship.playerShip.transform.right) > 25);
 	}
 
 	[Fact]
