@@ -19,7 +19,7 @@ public static class Host
 		for (int i = 0; i < count; i++)
 		{
 			Engine.Frame();
-			Input.mousePosition += (Vector3)new Vector3(Input.mouseDelta.x, Input.mouseDelta.y, 0);
+			Input.mousePosition += new Vector3(Input.mouseDelta.x, Input.mouseDelta.y, 0);
 		}
 	}
 
@@ -87,7 +87,7 @@ public static class Host
 		}
 	}
 
-	static string Screen(Vector3 world)
+	static string ScreenPoint(Vector3 world)
 	{
 		Vector3 p = ShipScene.crewCamera.WorldToScreenPoint(world);
 		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
@@ -99,19 +99,19 @@ public static class Host
 		Ship ship = Ship.playerShip;
 		for (int i = 0; i < ship.crewMembers.Count; i++)
 		{
-			Console.WriteLine("crew " + i + " at " + Screen(ship.crewMembers[i].transform.position));
+			Console.WriteLine("crew " + i + " at " + ScreenPoint(ship.crewMembers[i].transform.position));
 		}
 		GameObject marker = Camera.main.GetComponent<UserInput>().selectionMarker;
 		if (marker.activeSelf)
 		{
-			Console.WriteLine("selection marker at " + Screen(marker.transform.position));
+			Console.WriteLine("selection marker at " + ScreenPoint(marker.transform.position));
 		}
 		// with the crew icons the GUI drew for each object last frame, filled for each crew member
 		foreach (CrewUsableObject obj in ship.usableObjects)
 		{
 			float x = ShipScene.crewCamera.WorldToScreenPoint(obj.transform.position + Vector3.up * 0.6f).x;
 			var icons = GUI.drawn.Where(d => Mathf.Abs(d.rect.x - x) < 0.01f && d.image.name.StartsWith("circle")).Select(d => d.image.name == "circle" ? "*" : "o");
-			Console.WriteLine(obj.ItemName + " at " + Screen(obj.transform.position) + " icons " + string.Concat(icons));
+			Console.WriteLine(obj.ItemName + " at " + ScreenPoint(obj.transform.position) + " icons " + string.Concat(icons));
 		}
 		if (HomePort.editShip)
 		{

@@ -153,7 +153,7 @@ public static class ShipScene
 		var pivots = new Transform[count];
 		for (int i = 0; i < count; i++)
 		{
-			pivots[i] = Make("Pivot " + i, owner.transform, 0.6f * (i % 2 == 0 ? 1 : -1) * (i / 2 + 1) * 0.5f, 0, -0.7f).transform;
+			pivots[i] = Make("Pivot " + i, owner.transform, 0.3f * (i / 2 + 1) * (i % 2 == 0 ? 1 : -1), 0, -0.7f).transform;
 		}
 		return pivots;
 	}

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
+		const float fieldOfView = 60;
 
 		public static Camera main
 		{
