@@ -29,7 +29,7 @@ public class Hole : CrewUsableObject
     {
         dontGenerate = true;
         maxCrew = 5;
-        requiredLoad = (int)Size * 3;
+        requiredLoad = (int)(Size * 3);
         requiredLoadType = Carryable.CarryLoad.CANNONBALL;
         targetThresshold = 2.0f;
         fixTime = UnityEngine.Random.Range(1f, 10f);

@@ -508,15 +508,15 @@ public class HomePort : MonoBehaviour
         if (rand2 < 0.05f)
             difficulty -= 2;
 
-        if (rand2 < 0.1f)
+        else if (rand2 < 0.1f)
             difficulty += 2;
 
 
-        if (rand2 < 0.2f)
+        else if (rand2 < 0.2f)
         {
             difficulty -= 1;
         }
-        if (rand2 < 0.4f)
+        else if (rand2 < 0.4f)
         {
             difficulty += 1;
         }
@@ -565,7 +565,7 @@ public class HomePort : MonoBehaviour
             int i = UnityEngine.Random.Range(0, home.LVL2_ITEMS.Count);
             prefab = home.LVL2_ITEMS[i];
         }
-        else if (level == 3)
+        else if (level >= 3)
         {
             int i = UnityEngine.Random.Range(0, home.LVL3_ITEMS.Count);
             prefab = home.LVL3_ITEMS[i];

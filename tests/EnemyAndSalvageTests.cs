@@ -129,5 +129,12 @@ public class EnemyAndSalvageTests
 		Assert.True(Salvage(3) > 1.5f * Salvage(1));
 		Assert.Contains("NEW ITEM: ", Play.Run());
 		Assert.NotEmpty(HomePort.items);
+		// a roll may lower the difficulty: some supplies from a level 2 ship are below its least, 2 * 4 + 4
+		Salvage(2);
+		Assert.Contains(Regex.Matches(Play.Run(), @"SUPPLY \+(\d+)"), m => int.Parse(m.Groups[1].Value) < 12);
+		// above level 3 the items are of level 3
+		int stored = HomePort.items.Count;
+		Salvage(6);
+		Assert.True(HomePort.items.Count > stored);
 	}
 }

@@ -62,6 +62,12 @@ public class HitsAndWaterTests
 		}
 		Assert.Equal(0, ship.NumHoles());
 		Assert.True(ship.crewMembers[2].GetComponentInChildren<Carryable>() == null);
+
+		// a hole half the size takes one load
+		Play.Fitted<Cannon>().projectile_prefab.hole_prefab.GetComponent<Hole>().holeSize = 0.5f;
+		Play.Hit(ship);
+		Play.Run("wait 1");
+		Assert.Equal(1, ship.GetHole().LoadNeeded());
 	}
 
 	[Fact]
