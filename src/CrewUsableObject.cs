@@ -145,7 +145,7 @@ public class CrewUsableObject : CollisionLink
     // how much resources does this object require
     public int LoadNeeded()
     {
-        return Mathf.Max(new int[] { 0, (requiredLoad - numCarries) });
+        return Mathf.Max(0, requiredLoad - numCarries);
     }
 
     // remove crew when no longer needed

@@ -8,7 +8,7 @@ public class Hole : CrewUsableObject
     {
         get
         {
-            return holeSize * ((float)numCarries/ (float)requiredLoad);
+            return holeSize * ((float)numCarries/ requiredLoad);
         }
     }
     public float Size

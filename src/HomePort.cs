@@ -196,7 +196,7 @@ public class HomePort : MonoBehaviour
     /// </summary>
     static CrewUsableObject InstantiateCrewItem(GameObject prefab)
     {
-        GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        GameObject go = Instantiate(prefab);
         CrewUsableObject s = go.GetComponent<CrewUsableObject>();
         
         if (s == null)
@@ -237,7 +237,7 @@ public class HomePort : MonoBehaviour
             Debug.LogError("old ship exists, remove it from scene");
             Destroy(Ship.playerShip.gameObject);
         }
-        GameObject go = (GameObject)UnityEngine.Object.Instantiate(playerShip_prefab.gameObject);
+        GameObject go = Instantiate(playerShip_prefab.gameObject);
         
         Ship script = go.GetComponent<Ship>();
 
@@ -527,7 +527,7 @@ public class HomePort : MonoBehaviour
         int amount = 0;
         if (rand < 0.9f)
         {
-            amount = (int)(UnityEngine.Random.Range(difficulty * 4 + 4, difficulty * 14));
+            amount = UnityEngine.Random.Range(difficulty * 4 + 4, difficulty * 14);
             WorldTextObject.ShowText("SUPPLY +" + amount, c.transform.position + Vector3.up + UnityEngine.Random.insideUnitSphere * 3, 5.0f);
         }
         else

@@ -12,7 +12,7 @@ public class Rudder : CrewUsableObject {
 		}
 
 		// Decrease ship turn(probably should be controlled from ship???) based on how many crew there are in this rudder
-		float multiplier = (float)crew.Count / (float)maxCrew;
+		float multiplier = (float)crew.Count / maxCrew;
 		ship.CrewTurnMultiplier = multiplier;
 	}
 }

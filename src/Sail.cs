@@ -12,7 +12,7 @@ public class Sail : CrewUsableObject {
 		}
 		
 		// Decrease ship travel multiplier based on how many crew there are in this rudder
-		float multiplier = (float)crew.Count / (float)maxCrew;
+		float multiplier = (float)crew.Count / maxCrew;
 		ship.SailMultiplier = multiplier;
 	}
 }

@@ -413,7 +413,7 @@ public class Ship : PausableRigidbody {
 	}
 	
 	Cargo CreateCargoBox() {
-		GameObject cargo = Instantiate( (GameObject)Resources.Load("CargoBox", typeof(GameObject)) ) as GameObject;
+		GameObject cargo = Instantiate( (GameObject)Resources.Load("CargoBox", typeof(GameObject)) );
 		Vector3 pos = transform.position + Random.insideUnitSphere * 12;
 		pos.y = Random.Range(-1f, -3f);
 		cargo.transform.position = pos;
@@ -425,7 +425,7 @@ public class Ship : PausableRigidbody {
 	}
 	
 	Cargo CreateCargoCrew() {
-		GameObject cargo = Instantiate( (GameObject)Resources.Load("CargoBox_crew", typeof(GameObject)) ) as GameObject;
+		GameObject cargo = Instantiate( (GameObject)Resources.Load("CargoBox_crew", typeof(GameObject)) );
 		Vector3 pos = transform.position + Random.insideUnitSphere * 12;
 		pos.y = Random.Range(-1f, -3f);
 		cargo.transform.position = pos;

@@ -42,7 +42,7 @@ public class ShipSpawner : MonoBehaviour {
 	}
 
 	public static Ship SpawnShip(Vector3 pos, GameObject prefab, int shipDifficulty) {
-		var shipObj = (GameObject.Instantiate(prefab.gameObject)) as GameObject;
+		GameObject shipObj = Instantiate(prefab);
 		Ship s = shipObj.GetComponent<Ship>();
 		s.transform.position = pos;
 		s.difficulty = shipDifficulty;
