@@ -423,7 +423,7 @@ public class HomePort : MonoBehaviour
         if (supplies > crewCost)
         {
             AddCrewOfLevel(Ship.playerShip, 1);
-            home.AddSupplies(-150);
+            home.AddSupplies(-crewCost);
         }
     }
 

@@ -345,7 +345,6 @@ public class Ship : PausableRigidbody {
 		
 		// Change sink level
 		Vector3 aa = transform.position;
-		float maxSink = waterLevel / maxWater;
 		aa.y = 1 - s - s * 1.5f * 1; 
 		Rb.MovePosition(aa);
 

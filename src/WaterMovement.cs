@@ -28,8 +28,6 @@ public class WaterMovement : MonoBehaviour
 
         offset += speed * Time.deltaTime * 0.1f;
 
-        float range = Mathf.Lerp(0.05f, 0.6f, Mathf.Sin(Time.time));
-
         mat.SetColor("_Color", Color.Lerp(defaultCol, minColor, Mathf.Sin(Time.time * speed.z)));
     }
 
