@@ -72,22 +72,22 @@ public class HomePort : MonoBehaviour
 
         UpdateShipSlots();
 
-        ShipSlot s = GetAttachmentOfType(ShipSlot.SlotType.RUDDER, shipSlots);
-        s.SetAttachment(GetRudderOfLevel(1));
+        ShipSlot rudderSlot = GetAttachmentOfType(ShipSlot.SlotType.RUDDER, shipSlots);
+        rudderSlot.SetAttachment(GetRudderOfLevel(1));
 
-        ShipSlot s2 = GetAttachmentOfType(ShipSlot.SlotType.AMMOLOAD, shipSlots);
-        s2.SetAttachment(GetAmmoOfLevel(1));
+        ShipSlot ammoSlot = GetAttachmentOfType(ShipSlot.SlotType.AMMOLOAD, shipSlots);
+        ammoSlot.SetAttachment(GetAmmoOfLevel(1));
 
-        ShipSlot s3 = GetAttachmentOfType(ShipSlot.SlotType.WATERPUMP, shipSlots);
-        s3.SetAttachment(GetWaterpumpOfLevel(1));
+        ShipSlot pumpSlot = GetAttachmentOfType(ShipSlot.SlotType.WATERPUMP, shipSlots);
+        pumpSlot.SetAttachment(GetWaterpumpOfLevel(1));
 
-        ShipSlot s4 = GetAttachmentOfType(ShipSlot.SlotType.SAIL, shipSlots);
-        s4.SetAttachment(GetSailOfLevel(1));
+        ShipSlot sailSlot = GetAttachmentOfType(ShipSlot.SlotType.SAIL, shipSlots);
+        sailSlot.SetAttachment(GetSailOfLevel(1));
 
         for (int i = 0; i < 2; i++)
         {
-            ShipSlot s8 = GetAttachmentOfType(ShipSlot.SlotType.CANNON, shipSlots);
-            s8.SetAttachment(GetCannonOfLevel(1));
+            ShipSlot cannonSlot = GetAttachmentOfType(ShipSlot.SlotType.CANNON, shipSlots);
+            cannonSlot.SetAttachment(GetCannonOfLevel(1));
         }
 
         for (int i = 0; i < 5; i++)

@@ -344,9 +344,9 @@ public class Ship : PausableRigidbody {
 			WaterLevelIndicator.SetLevel(level);
 		
 		// Change sink level
-		Vector3 aa = transform.position;
-		aa.y = 1 - s - s * 1.5f * 1; 
-		Rb.MovePosition(aa);
+		Vector3 sinkPos = transform.position;
+		sinkPos.y = 1 - s - s * 1.5f * 1; 
+		Rb.MovePosition(sinkPos);
 
 		// dampen up/down movement a bit
 		Vector3 lv = Rb.velocity;
