@@ -72,21 +72,21 @@ public class HomePort : MonoBehaviour
 
         UpdateShipSlots();
 
-        ShipSlot rudderSlot = GetAttachmentOfType(ShipSlot.SlotType.RUDDER, shipSlots);
+        ShipSlot rudderSlot = GetFreeSlotOfType(ShipSlot.SlotType.RUDDER, shipSlots);
         rudderSlot.SetAttachment(GetRudderOfLevel(1));
 
-        ShipSlot ammoSlot = GetAttachmentOfType(ShipSlot.SlotType.AMMOLOAD, shipSlots);
+        ShipSlot ammoSlot = GetFreeSlotOfType(ShipSlot.SlotType.AMMOLOAD, shipSlots);
         ammoSlot.SetAttachment(GetAmmoOfLevel(1));
 
-        ShipSlot pumpSlot = GetAttachmentOfType(ShipSlot.SlotType.WATERPUMP, shipSlots);
+        ShipSlot pumpSlot = GetFreeSlotOfType(ShipSlot.SlotType.WATERPUMP, shipSlots);
         pumpSlot.SetAttachment(GetWaterpumpOfLevel(1));
 
-        ShipSlot sailSlot = GetAttachmentOfType(ShipSlot.SlotType.SAIL, shipSlots);
+        ShipSlot sailSlot = GetFreeSlotOfType(ShipSlot.SlotType.SAIL, shipSlots);
         sailSlot.SetAttachment(GetSailOfLevel(1));
 
         for (int i = 0; i < 2; i++)
         {
-            ShipSlot cannonSlot = GetAttachmentOfType(ShipSlot.SlotType.CANNON, shipSlots);
+            ShipSlot cannonSlot = GetFreeSlotOfType(ShipSlot.SlotType.CANNON, shipSlots);
             cannonSlot.SetAttachment(GetCannonOfLevel(1));
         }
 
@@ -210,15 +210,15 @@ public class HomePort : MonoBehaviour
     /// <summary>
     /// returns first shipslot with same type as given in the list
     /// </summary>
-    public static ShipSlot GetAttachmentOfType(ShipSlot.SlotType type, List<ShipSlot> slots)
+    public static ShipSlot GetFreeSlotOfType(ShipSlot.SlotType type, List<ShipSlot> slots)
     {
-        return GetAttachmentOfType(type, slots.ToArray());
+        return GetFreeSlotOfType(type, slots.ToArray());
     }
 
     /// <summary>
     /// returns firs shipslot with same type as given in the list
     /// </summary>
-    public static ShipSlot GetAttachmentOfType(ShipSlot.SlotType type, ShipSlot[] slots)
+    public static ShipSlot GetFreeSlotOfType(ShipSlot.SlotType type, ShipSlot[] slots)
     {
         foreach (ShipSlot slot in slots)
         {

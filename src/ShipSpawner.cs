@@ -50,14 +50,14 @@ public class ShipSpawner : MonoBehaviour {
 		// Equip the ship based on difficulty
 		ShipSlot[] slots = HomePort.GetSlotsFromShip(s);
 		// Rudder
-		ShipSlot rudderSlot = HomePort.GetAttachmentOfType(ShipSlot.SlotType.RUDDER, slots);
+		ShipSlot rudderSlot = HomePort.GetFreeSlotOfType(ShipSlot.SlotType.RUDDER, slots);
 		rudderSlot.SetAttachment(HomePort.GetRudderOfLevel(shipDifficulty));
 		// Sail
-		ShipSlot sailSlot = HomePort.GetAttachmentOfType(ShipSlot.SlotType.SAIL, slots);
+		ShipSlot sailSlot = HomePort.GetFreeSlotOfType(ShipSlot.SlotType.SAIL, slots);
 		sailSlot.SetAttachment(HomePort.GetSailOfLevel(shipDifficulty));
-		ShipSlot pumpSlot = HomePort.GetAttachmentOfType(ShipSlot.SlotType.WATERPUMP, slots);
+		ShipSlot pumpSlot = HomePort.GetFreeSlotOfType(ShipSlot.SlotType.WATERPUMP, slots);
 		pumpSlot.SetAttachment(HomePort.GetWaterpumpOfLevel(shipDifficulty));
-		ShipSlot ammoSlot = HomePort.GetAttachmentOfType(ShipSlot.SlotType.AMMOLOAD, slots);
+		ShipSlot ammoSlot = HomePort.GetFreeSlotOfType(ShipSlot.SlotType.AMMOLOAD, slots);
 		ammoSlot.SetAttachment(HomePort.GetAmmoOfLevel(shipDifficulty));
 
 		// Min number of cannons
@@ -65,7 +65,7 @@ public class ShipSpawner : MonoBehaviour {
 
 		// Fill with cannons
 		for(int i = Random.Range(baseCannons, baseCannons * 2); i > 0; i--) {
-			ShipSlot cannonSlot = HomePort.GetAttachmentOfType(ShipSlot.SlotType.CANNON, slots);
+			ShipSlot cannonSlot = HomePort.GetFreeSlotOfType(ShipSlot.SlotType.CANNON, slots);
 			if(cannonSlot) {
 				cannonSlot.SetAttachment(HomePort.GetCannonOfLevel(shipDifficulty));
 			} else {
