@@ -453,7 +453,7 @@ public class HomePort : MonoBehaviour
         if (!items.Contains(item))
         {
             items.Add(item);
-            item.transform.position = home.transform.position - Vector3.up * 50f;
+            item.transform.position = DefaultPos();
             item.enabled = false;
         }
 
